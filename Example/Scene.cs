@@ -9,7 +9,7 @@ public static class Scene
 {
 	public const string AppIdentifier = "com.example.ballgame";
 
-	public static void Load(string camera)
+	public static void Load(string camera = "DungeonCamera")
 	{
 		Engine.Reset();
 		Application.identifier = AppIdentifier;

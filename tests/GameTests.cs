@@ -42,7 +42,7 @@ public class GameTests
 		return game;
 	}
 
-	static void SteerOffTheRoad(GameManager game)
+	static void SteerOffTheRoad()
 	{
 		Input.axes["Mouse X"] = 10;
 		Engine.Run(0.2f);
@@ -103,7 +103,7 @@ public class GameTests
 	public void LeavingTheRoadEndsTheRunAndSavesCoinsAndBest()
 	{
 		var game = Roll(Start("Money=2\nbestNew=3"), 8);
-		SteerOffTheRoad(game);
+		SteerOffTheRoad();
 		int score = game.score;
 		var stopped = game.player.transform.position;
 		Engine.Run(1);
@@ -120,7 +120,7 @@ public class GameTests
 	public void ContinueButtonCountsDownAndHides()
 	{
 		var game = Roll(Start(), 1);
-		SteerOffTheRoad(game);
+		SteerOffTheRoad();
 		var count = GameObject.Find("Canvas/endpanel/continue/count");
 		Assert.Equal("5", Text(count));
 		Engine.Run(0.5f);
@@ -136,7 +136,7 @@ public class GameTests
 	public void ContinueAfterTheRewardedAdPutsTheBallAtTheLastWallOnce()
 	{
 		var game = Roll(Start(), 8);
-		SteerOffTheRoad(game);
+		SteerOffTheRoad();
 		var wall = MySplineControl.instance.wallQuads[game.score - 1].transform.position;
 		Assert.Contains("rewarded ad", Output(() => Click("endpanel/continue")));
 		Engine.Run(0.1f);
@@ -146,7 +146,7 @@ public class GameTests
 		Assert.True(Vector3.Distance(wall, back) < 1);
 		Roll(game, 0.5f);
 		Assert.NotEqual(back, game.player.transform.position);
-		SteerOffTheRoad(game);
+		SteerOffTheRoad();
 		Assert.False(game.contButton.activeInHierarchy);
 		game.clickedContinue();
 		Assert.Equal(GameState.EndMenu, game.gameState);
@@ -158,7 +158,7 @@ public class GameTests
 		var game = Roll(Start(), 15);
 		var spline = GameObject.Find("Spline").GetComponent<SplineComputer>();
 		var road = spline.GetPoints(SplineComputer.Space.World);
-		SteerOffTheRoad(game);
+		SteerOffTheRoad();
 		Assert.DoesNotContain("interstitial", Output(game.clickedSpace));
 		Engine.Run(0.1f);
 		Assert.Equal(GameState.Menu, game.gameState);
@@ -175,7 +175,7 @@ public class GameTests
 	public void RateUsPopupOnTheThirdOpenAndYesOpensTheStore()
 	{
 		var game = Roll(Start("gameOpenCount=2"), 1);
-		SteerOffTheRoad(game);
+		SteerOffTheRoad();
 		game.clickedSpace();
 		Assert.True(RateUs.instance.iosPopUp.activeInHierarchy);
 		Assert.Equal("Like this game?", RateUs.instance.iosTitle.text);
@@ -244,7 +244,7 @@ public class GameTests
 	public void AnotherAppIdentifierQuits()
 	{
 		File.WriteAllText(prefs, "");
-		Scene.Load("DungeonCamera");
+		Scene.Load();
 		Application.identifier = "com.example.copy";
 		Engine.Run(0.1f);
 		Assert.True(Engine.quit);
