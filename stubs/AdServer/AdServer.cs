@@ -22,8 +22,9 @@ public static class AdServer
 			while (!string.IsNullOrEmpty(reader.ReadLine())) { }
 			string path = new Uri(new Uri("http://localhost"), target).AbsolutePath;
 			string file = Path.Combine(args[1], path == "/" ? "ad.json" : path.TrimStart('/'));
-			byte[] body = File.Exists(file) ? File.ReadAllBytes(file) : new byte[0];
-			stream.Write(Encoding.ASCII.GetBytes($"HTTP/1.1 {(File.Exists(file) ? "200 OK" : "404 Not Found")}\r\nContent-Length: {body.Length}\r\nConnection: close\r\n\r\n"));
+			bool found = File.Exists(file);
+			byte[] body = found ? File.ReadAllBytes(file) : new byte[0];
+			stream.Write(Encoding.ASCII.GetBytes($"HTTP/1.1 {(found ? "200 OK" : "404 Not Found")}\r\nContent-Length: {body.Length}\r\nConnection: close\r\n\r\n"));
 			stream.Write(body);
 		}
 	}
