@@ -2,6 +2,7 @@
 // runs the frames and prints what the screen shows. Arguments: a camera script, the host's app identifier.
 using System;
 using System.Linq;
+using Heyzap;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
@@ -20,7 +21,7 @@ for (string line; !Engine.quit && (line = Console.ReadLine()) != null;)
 	{
 		string button = word[0] switch
 		{
-			"continue" => "endpanel/continue",
+			"continue" or "skipad" => "endpanel/continue",
 			"customize" => "startpanel/customize",
 			"testads" => "startpanel/testads",
 			"ad" => "startpanel/ad",
@@ -32,6 +33,7 @@ for (string line; !Engine.quit && (line = Console.ReadLine()) != null;)
 			"icon" => "iconpanel/frame/icon",
 			_ => null
 		};
+		HZIncentivizedAd.closedEarly = word[0] == "skipad";
 		if (word[0] == "tap")
 			GameManager.instance.clickedSpace();
 		else if (word[0] == "steer")
@@ -40,7 +42,7 @@ for (string line; !Engine.quit && (line = Console.ReadLine()) != null;)
 			Engine.Run(float.Parse(word[1]));
 		else if (button == null)
 		{
-			Console.WriteLine("commands: tap, continue, customize, buy N, skin N, rate -1|0|1, ad, clickad, closead, icon, testads, steer X, wait SECONDS");
+			Console.WriteLine("commands: tap, continue, skipad, customize, buy N, skin N, rate -1|0|1, ad, clickad, closead, icon, testads, steer X, wait SECONDS");
 			continue;
 		}
 		else if (GameObject.Find("Canvas/" + button) is GameObject shown)

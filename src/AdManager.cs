@@ -31,6 +31,7 @@ public class AdManager : MonoBehaviour {
 			} 
 
 			if (state.Equals ("incentivized_result_incomplete")) {
+				HZIncentivizedAd.Fetch ();
 			}
 
 			if (state.Equals ("available")) {

@@ -30,12 +30,12 @@ public class ReviveButtonScript : MonoBehaviour
         {
             this.gameObject.SetActive(false);            
         });
-        mySequence2.Play();
+        mySequence2.SetTarget(transform).Play();
     }
 
     void OnDisable()
     {
         gameObject.SetActive(false);
-        DOTween.Clear();
+        DOTween.Kill(transform);
     }
 }

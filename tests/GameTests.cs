@@ -5,6 +5,7 @@ using System.Net;
 using System.Net.Http;
 using System.Threading;
 using Dreamteck.Splines;
+using Heyzap;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
@@ -150,6 +151,22 @@ public class GameTests
 		Assert.False(game.contButton.activeInHierarchy);
 		game.clickedContinue();
 		Assert.Equal(GameState.EndMenu, game.gameState);
+	}
+
+	[Fact]
+	public void ClosingTheRewardedAdEarlyGivesNoContinueButTheNextRunOffersItAgain()
+	{
+		var game = Roll(Start(), 1);
+		SteerOffTheRoad();
+		HZIncentivizedAd.closedEarly = true;
+		try { Click("endpanel/continue"); }
+		finally { HZIncentivizedAd.closedEarly = false; }
+		Engine.Run(0.1f);
+		Assert.Equal(GameState.EndMenu, game.gameState);
+		game.clickedSpace();
+		Roll(game, 1);
+		SteerOffTheRoad();
+		Assert.True(game.contButton.activeInHierarchy);
 	}
 
 	[Fact]

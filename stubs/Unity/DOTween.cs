@@ -15,12 +15,14 @@ namespace DG.Tweening
 		internal Ease ease;
 		internal Action begin;
 		internal Action<float> apply;
+		internal object target;
 		bool begun;
 
 		internal float Length => duration * loops;
 
 		public Tween SetEase(Ease value) { ease = value; return this; }
 		public Tween SetLoops(int value) { loops = value; return this; }
+		public Tween SetTarget(object value) { target = value; return this; }
 		public Tween Play() => this;
 
 		// Plays the time (a, b] of all loops.
@@ -78,7 +80,7 @@ namespace DG.Tweening
 		}
 
 		public static Sequence Sequence() => Add(new Sequence());
-		public static void Clear() => Host.tweens.Clear();
+		public static void Kill(object target) => Host.tweens.RemoveAll(t => t.target == target);
 	}
 
 	public static class ShortcutExtensions

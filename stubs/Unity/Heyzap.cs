@@ -1,5 +1,6 @@
 // Stand-in for the Heyzap ad SDK (an ad network, not rebuilt): ads are there once fetched, and an ad
-// shown is a line on the console; a rewarded ad is watched to the end and must be fetched again.
+// shown is a line on the console; a rewarded ad is watched to the end, or closed before it when the
+// player says so, and must be fetched again.
 using System;
 
 namespace Heyzap
@@ -31,6 +32,7 @@ namespace Heyzap
 		public delegate void AdDisplayListener(string state, string tag);
 		static AdDisplayListener listener;
 		static bool available;
+		public static bool closedEarly;
 
 		public static void SetDisplayListener(AdDisplayListener value) => listener = value;
 		public static bool IsAvailable() => available;
@@ -44,9 +46,9 @@ namespace Heyzap
 		public static void Show()
 		{
 			available = false;
-			Console.WriteLine("[Heyzap] rewarded ad watched");
+			Console.WriteLine(closedEarly ? "[Heyzap] rewarded ad closed before its end" : "[Heyzap] rewarded ad watched");
 			listener?.Invoke("show", "");
-			listener?.Invoke("incentivized_result_complete", "");
+			listener?.Invoke(closedEarly ? "incentivized_result_incomplete" : "incentivized_result_complete", "");
 			listener?.Invoke("hide", "");
 		}
 	}
