@@ -5,10 +5,10 @@ public class MySplineControl : MonoBehaviour
 {
     public static MySplineControl instance;
     public GameObject sphere,wall;
-    private SplineComputer ss;
+    private SplineComputer splineComputer;
     private SplinePoint[] pointsglobal, scoreWalls;
     public GameObject[] wallQuads;
-    private ObjectController ojc;
+    private ObjectController objectController;
     private int depth = -2;
     private int pointcounter = 3;
     private int pointsMax = 800;
@@ -22,8 +22,8 @@ public class MySplineControl : MonoBehaviour
     private void Start()
     {
         instance = this;
-        ss = GetComponent<SplineComputer>();
-        SplinePoint[] points = ss.GetPoints(SplineComputer.Space.World);
+        splineComputer = GetComponent<SplineComputer>();
+        SplinePoint[] points = splineComputer.GetPoints(SplineComputer.Space.World);
         pointsglobal = new SplinePoint[pointsMax];
         points.CopyTo(pointsglobal, 0);
         for (int i = 3; i < pointsMax; i++)
@@ -34,9 +34,9 @@ public class MySplineControl : MonoBehaviour
         {
             addSomethingRandom();
         }
-        ss.SetPoints(pointsglobal, SplineComputer.Space.World);
-        ojc = GetComponent<ObjectController>();
-        ojc.spawnCount = maxScore;
+        splineComputer.SetPoints(pointsglobal, SplineComputer.Space.World);
+        objectController = GetComponent<ObjectController>();
+        objectController.spawnCount = maxScore;
         
     }
 
@@ -85,7 +85,7 @@ public class MySplineControl : MonoBehaviour
         {
             addSomethingRandom();
         }
-        ss.SetPoints(pointsglobal, SplineComputer.Space.World);
+        splineComputer.SetPoints(pointsglobal, SplineComputer.Space.World);
         initScoreWalls();
     }
 
